@@ -132,11 +132,17 @@ namespace CompressorGUI
 			// Append mode positions the stream at the end, so new entries follow the existing
 			// data.
 			this.archiveStream	= new FileStream(this.archiveName, FileMode.Append);
-			foreach (string s in fileNames)
+			try
 			{
-				this.AddFile(s);
+				foreach (string s in fileNames)
+				{
+					this.AddFile(s);
+				}
 			}
-			this.archiveStream.Close();
+			finally
+			{
+				this.archiveStream.Close();
+			}
 			// Re-sorting restores the order that later binary searches rely on.
 			this.archiveEntries.Sort();
 		}
@@ -197,19 +203,25 @@ namespace CompressorGUI
 			{
 				path += '\\';
 			}
-			foreach (string s in fileNames)
+			try
 			{
-				if (File.Exists(path + s))
+				foreach (string s in fileNames)
 				{
-					if (!overWrite && (MessageBox.Show(("Soll die Datei " + s + " überschrieben werden?"),
-						"Datei existiert bereits", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK))
+					if (File.Exists(path + s))
 					{
-						continue;
+						if (!overWrite && (MessageBox.Show(("Soll die Datei " + s + " überschrieben werden?"),
+							"Datei existiert bereits", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK))
+						{
+							continue;
+						}
 					}
+					this.ExtractFile(s, path);
 				}
-				this.ExtractFile(s, path);
 			}
-			this.archiveStream.Close();
+			finally
+			{
+				this.archiveStream.Close();
+			}
 		}
 
 		// ****************************************** Hilfs-Methoden ******************************************
@@ -302,26 +314,32 @@ namespace CompressorGUI
 		{
 			if (this.archiveEntries.BinarySearch(new ArchiveEntry(fileName, 0, 0, 0, 0)) < 0)
 			{
-				FileStream fs		= new FileStream(fileName, FileMode.Open);
-				this.compressor.Init(fs, this.archiveStream, this.progressBar);
-				if (this.progressLabel != null)
+				FileStream fs		= new FileStream(fileName, FileMode.Open, FileAccess.Read);
+				try
 				{
-					this.progressLabel.Text	= fileName.Substring(fileName.LastIndexOf('\\') + 1);
-					this.progressLabel.Refresh();
+					this.compressor.Init(fs, this.archiveStream, this.progressBar);
+					if (this.progressLabel != null)
+					{
+						this.progressLabel.Text	= fileName.Substring(fileName.LastIndexOf('\\') + 1);
+						this.progressLabel.Refresh();
+					}
+					ArchiveEntry entry	= new ArchiveEntry(fileName, fs.Length, 0, 0, this.archiveStream.Position);
+					// Skips ahead by HeaderSize so the compressor writes its output after the header
+					// gap.
+					this.archiveStream.Position = entry.DataPosition;
+
+					entry.CompressedSize= this.compressor.Compress(entry.UncompressedSize);
+					// DataSize is the number of bytes actually written to the archive. CompressedSize
+					// is whatever value Compress returns.
+					entry.DataSize		= this.archiveStream.Position - entry.DataPosition;
+					this.WriteHeader(entry, true);
+
+					this.archiveEntries.Insert(~this.archiveEntries.BinarySearch(entry), entry);
 				}
-				ArchiveEntry entry	= new ArchiveEntry(fileName, fs.Length, 0, 0, this.archiveStream.Position);
-				// Skips ahead by HeaderSize so the compressor writes its output after the header
-				// gap.
-				this.archiveStream.Position = entry.DataPosition;
-
-				entry.CompressedSize= this.compressor.Compress(entry.UncompressedSize);
-				// DataSize is the number of bytes actually written to the archive. CompressedSize
-				// is whatever value Compress returns.
-				entry.DataSize		= this.archiveStream.Position - entry.DataPosition;
-				this.WriteHeader(entry, true);
-
-				this.archiveEntries.Add(entry);
-				fs.Close();
+				finally
+				{
+					fs.Close();
+				}
 			}
 		}
 		

@@ -170,9 +170,10 @@ namespace CompressorGUI
 		{
 			if (this.openArchiveDialog.ShowDialog() == DialogResult.OK)
 			{
+				Archive opened;
 				try
 				{
-					this.archive = new Archive(this.openArchiveDialog.FileName,
+					opened = new Archive(this.openArchiveDialog.FileName,
 						new HuffmanCompressor.HuffmanCompressor(), this.progressBar, this.progressLabel, FileMode.Open);
 				}
 				catch (Exception)
@@ -181,9 +182,10 @@ namespace CompressorGUI
 						MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
 				}
-				// UnknownArchive still leaves this.archive set, but the UI is not enabled for it.
-				if (this.archive.Status == Archive.OK)
+				// An UnknownArchive is not kept: the archive shown before stays in place.
+				if (opened.Status == Archive.OK)
 				{
+					this.archive = opened;
 					this.Text = AppName + " - " + openArchiveDialog.FileName;
 					
 					toolBar.ShowButtons(true);
@@ -266,10 +268,9 @@ namespace CompressorGUI
 						}
 						catch (Exception)
 						{
+							this.progressPanel.Visible = false;
 							MessageBox.Show("Fehler beim Entpacken der Dateien", "Fehler !!!",
 								MessageBoxButtons.OK, MessageBoxIcon.Error);
-							// On failure the method returns early and the progress panel stays
-							// visible.
 							return;
 						}
 						this.progressPanel.Visible = false;
@@ -317,6 +318,7 @@ namespace CompressorGUI
 							}
 							catch (Exception)
 							{
+								this.progressPanel.Visible = false;
 								MessageBox.Show("Fehler beim Entpacken der Dateien", "Fehler !!!",
 									MessageBoxButtons.OK, MessageBoxIcon.Error);
 								return;
@@ -342,6 +344,7 @@ namespace CompressorGUI
 				}
 				catch (Exception)
 				{
+					this.progressPanel.Visible = false;
 					MessageBox.Show("Fehler beim Hinzufügen der Dateien", "Fehler !!!",
 						MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;

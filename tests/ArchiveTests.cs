@@ -74,7 +74,11 @@ namespace CompressorGUI.Tests
 		{
 			byte[] text		= Encoding.ASCII.GetBytes(new StringBuilder().Insert(0, "Huffman codes text. ", 200).ToString());
 			string textFile	= this.WriteFile("b.txt", text);
-			this.NewArchive(FileMode.Create).AddFiles(new string[] { textFile, this.WriteFile("a.bin", new byte[] { 1, 2, 3 }) });
+			// A source file that another program holds open for reading is added all the same.
+			using (File.OpenRead(textFile))
+			{
+				this.NewArchive(FileMode.Create).AddFiles(new string[] { textFile, this.WriteFile("a.bin", new byte[] { 1, 2, 3 }) });
+			}
 
 			Archive archive = this.NewArchive(FileMode.Open);
 			archive.AddFiles(new string[] { textFile });
