@@ -143,8 +143,6 @@ namespace CompressorGUI
 			{
 				this.archiveStream.Close();
 			}
-			// Re-sorting restores the order that later binary searches rely on.
-			this.archiveEntries.Sort();
 		}
 
 		public void RemoveFiles(string[] fileNames)
