@@ -97,7 +97,7 @@ namespace CompressorGUI
 			if (fileMode == System.IO.FileMode.Open)
 			{
 				this.archiveStream	= new FileStream(this.archiveName, fileMode);
-				if (this.archiveStream.ReadByte() == 0x89)
+				if (this.archiveStream.ReadByte() == Archive.ArchiveCode)
 				{
 					this.status		= OK;
 					this.ReadAllHeaders();
