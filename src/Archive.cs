@@ -310,7 +310,8 @@ namespace CompressorGUI
 		/// </summary>
 		private void AddFile(string fileName)
 		{
-			if (this.archiveEntries.BinarySearch(new ArchiveEntry(fileName, 0, 0, 0, 0)) < 0)
+			int ind = this.archiveEntries.BinarySearch(new ArchiveEntry(fileName, 0, 0, 0, 0));
+			if (ind < 0)
 			{
 				FileStream fs		= new FileStream(fileName, FileMode.Open, FileAccess.Read);
 				try
@@ -332,7 +333,7 @@ namespace CompressorGUI
 					entry.DataSize		= this.archiveStream.Position - entry.DataPosition;
 					this.WriteHeader(entry, true);
 
-					this.archiveEntries.Insert(~this.archiveEntries.BinarySearch(entry), entry);
+					this.archiveEntries.Insert(~ind, entry);
 				}
 				finally
 				{
